@@ -1,0 +1,8 @@
+namespace MS_ExportGen.DataSetFilterTableAdapters {
+    
+    
+    public class DataSetFilter {
+        public DataSetFilter() {
+        }
+    }
+}
