@@ -8,7 +8,6 @@ using System.Data.SqlClient;
 
 
 using System.Windows.Forms;
-using my.EncryptionDecryption;
 
 namespace MS_ExportGen
 {
