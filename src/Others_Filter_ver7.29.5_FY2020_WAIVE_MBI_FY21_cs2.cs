@@ -59,6 +59,7 @@ namespace MS_ExportGen
                     {
                         ysnNewCustomer = false;
                     }
+                    sCustomerName = dR["CustomerID"].ToString();
 
                     DataSetFilter.tblCustomerRow newRow = dsTransactions.tblCustomer.NewtblCustomerRow();
 
@@ -190,6 +191,7 @@ namespace MS_ExportGen
                             {
                                 ysnNewCustomer = false;
                             }
+                            sCustomerName = dR["CustomerID"].ToString();
 
                             DataSetFilter.tblCustomerRow newRow = dsTransactions.tblCustomer.NewtblCustomerRow();
 

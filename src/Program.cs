@@ -253,7 +253,7 @@ namespace MS_ExportGen
             // The header has 37 names: 11 on this line and 26 on the next. It must stay in step
             // with the row columns written below.
             sSQL = string.Format("InvoiceNumber{0}Type{0}BillTo{0}Name{0}Date{0}CustomerPO{0}OrderSource{0}PaymentTerms{0}Salesman{0}ShippedVia{0}Comments{0}", ",");
-            sSQL += string.Format("SalesOrderNo{0}ItemNumber{0}UnitofMeasure{0}Description{0}OnContract{0}SerialNumber{0}Qty{0}Cost{0}Price{0}DiscountDesc{0}DiscRate{0}TaxName{0}TaxRate{0}Tax{0}OtherCharges{0}OCAmt{0}OCTax{0}OCTaxName{0}OCTaxRate{0}ShipTo{0}ServiceCallNumber{0}Warehouse{0}UnitLocation{0}Region{0}GroupType{0}TechNames", ",");
+            sSQL += string.Format("SalesOrderNo{0}ItemNumber{0}UnitofMeasure{0}Description{0}OnContract{0}SerialNumber{0}Qty{0}Cost{0}Price{0}DiscountDesc{0}DiscRate{0}TaxName{0}TaxRate{0}Tax{0}OtherCharges{0}OCAmt{0}OCTaxName{0}OCTaxRate{0}OCTax{0}ShipTo{0}ServiceCallNumber{0}Warehouse{0}UnitLocation{0}Region{0}GroupType{0}TechNames", ",");
             sSB.Append(sSQL);
             sSB.Append("\r\n");
 
@@ -479,7 +479,7 @@ namespace MS_ExportGen
         }
 
         /// <summary>
-        /// Column 16 is left out. The header has 14 names.
+        /// Column 15 is left out. The header has 14 names.
         /// </summary>
         static bool createOutputFile_Inventory(DataSetFilter dsTransactions, OleDbConnection dbConn)
         {
@@ -509,7 +509,7 @@ namespace MS_ExportGen
                         else
                             sSB.Append(string.Format("\"{0}\"", item));
                     }
-                    else if (iCounter != 16)
+                    else if (iCounter != 15)
                     {
                         if (!isUsingNetSuite)
                             sSB.Append("," + item);
@@ -706,7 +706,7 @@ namespace MS_ExportGen
                 }
                 else
                 {
-                    Console.WriteLine("Export file for inventory must be a .csv file type");
+                    Console.WriteLine("Export file for suppliers must be a .csv file type");
                     bResult = false;
                 }
 

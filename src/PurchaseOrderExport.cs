@@ -187,8 +187,7 @@ namespace MS_ExportGen
 
     /// <summary>
     /// Exports every open order: status null, not yet exported and not yet received. Returns "0" or
-    /// "MSError" like exportSinglePO. The column layout differs from the single-order export from
-    /// Field16 on, so a consumer must know which method filled the table.
+    /// "MSError" like exportSinglePO, in the same column layout.
     /// </summary>
     public static string exportAllPOs(OleDbConnection dbConn, DataSetFilter dsTransactions)
     {
@@ -239,6 +238,9 @@ namespace MS_ExportGen
 
         while (dbReader.Read())
         {
+          // Cleared on every row so an order without comments does not inherit the previous
+          // order's text.
+          sComments = "";
           // The first row has no previous number, so it always starts a new order, unless an order
           // number is the empty string.
           if (sLasPONumber != dbReader["strPONumber"].ToString())
@@ -305,38 +307,31 @@ namespace MS_ExportGen
             dtValue = Convert.ToDateTime(dbReader["dtmSupplierInvoiceDate"]);
             row["Field15"] = dtValue.ToString(sDateFormat);
           }
-          // Field16 and Field15 are both filled from the supplier invoice date in this layout, and
-          // the received date moves to Field17.
-          if (!String.IsNullOrEmpty(dbReader["dtmSupplierInvoiceDate"].ToString()))
-          {
-            dtValue = Convert.ToDateTime(dbReader["dtmSupplierInvoiceDate"]);
-            row["Field16"] = dtValue.ToString(sDateFormat);
-          }
           if (!String.IsNullOrEmpty(dbReader["dtmDateReceived"].ToString()))
           {
             dtValue = Convert.ToDateTime(dbReader["dtmDateReceived"]);
-            row["Field17"] = dtValue.ToString(sDateFormat);
+            row["Field16"] = dtValue.ToString(sDateFormat);
           }
-          row["Field18"] = dbReader["dblSubTotal"].ToString();
-          row["Field19"] = dbReader["strItemNumber"].ToString();
-          row["Field20"] = dbReader["dblQuantityOrdered"].ToString();
-          row["Field21"] = dbReader["strUnitofMeasure"].ToString();
-          row["Field22"] = dbReader["dblCost"].ToString();
-          row["Field23"] = dbReader["strSupplierPartNumber"].ToString();
-          row["Field24"] = dbReader["dblQuantityReceived"].ToString();
-          row["Field25"] = dbReader["strDescription"].ToString();
-          row["Field26"] = dbReader["DiscDesc"].ToString();
-          row["Field27"] = dbReader["dblRate"].ToString();
-          row["Field28"] = dbReader["strSerialNumber"].ToString();
-          row["Field29"] = dbReader["SerCost"].ToString();
-          row["Field30"] = dbReader["strTaxName"].ToString();
-          row["Field31"] = dbReader["dblTaxRate"].ToString();
-          row["Field32"] = dbReader["dblTax"].ToString();
-          row["Field33"] = dbReader["OCDesc"].ToString();
-          row["Field34"] = dbReader["OCAmt"].ToString();
-          row["Field35"] = dbReader["OCTaxName"].ToString();
-          row["Field36"] = dbReader["OCTaxRate"].ToString();
-          row["Field37"] = dbReader["OCTax"].ToString();
+          row["Field17"] = dbReader["dblSubTotal"].ToString();
+          row["Field18"] = dbReader["strItemNumber"].ToString();
+          row["Field19"] = dbReader["dblQuantityOrdered"].ToString();
+          row["Field20"] = dbReader["strUnitofMeasure"].ToString();
+          row["Field21"] = dbReader["dblCost"].ToString();
+          row["Field22"] = dbReader["strSupplierPartNumber"].ToString();
+          row["Field23"] = dbReader["dblQuantityReceived"].ToString();
+          row["Field24"] = dbReader["strDescription"].ToString();
+          row["Field25"] = dbReader["DiscDesc"].ToString();
+          row["Field26"] = dbReader["dblRate"].ToString();
+          row["Field27"] = dbReader["strSerialNumber"].ToString();
+          row["Field28"] = dbReader["SerCost"].ToString();
+          row["Field29"] = dbReader["strTaxName"].ToString();
+          row["Field30"] = dbReader["dblTaxRate"].ToString();
+          row["Field31"] = dbReader["dblTax"].ToString();
+          row["Field32"] = dbReader["OCDesc"].ToString();
+          row["Field33"] = dbReader["OCAmt"].ToString();
+          row["Field34"] = dbReader["OCTaxName"].ToString();
+          row["Field35"] = dbReader["OCTaxRate"].ToString();
+          row["Field36"] = dbReader["OCTax"].ToString();
           // Consumers can use this flag to write order header data once per order and line data on
           // every row.
           row["ysnNewPO"] = newPO;
