@@ -614,7 +614,6 @@ namespace MS_ExportGen
                     newRow["Field10"] = shippedVia;
                     newRow["Field11"] = strComments;
                     newRow["Field12"] = salesOrderNumber;
-                    newRow["Field31"] = strShipTo;
                     newRow["Field33"] = strRegionID;
                     newRow["Field34"] = strSalesOrderDesc;
                     // Unlike inventory lines, expense rows get the technician names and the task

@@ -87,10 +87,11 @@ namespace MS_ExportGen
                     File.Delete(sInstallDir + @"\GenFilter.index");
 
                     // P1 holds the record type code (I, P, CUST, ITEM, SUP) and P2 holds the
-                    // record key. An unknown code matches no branch, so sMSG keeps the previous
-                    // entry's result.
+                    // record key. An unknown code matches no branch, so sMSG stays empty and the
+                    // entry is logged as an error.
                     for (int i = 0; i < dsTransactions.tblFilter.Count; i++)
                     {
+                        sMSG = "";
                         sInvoiceNumbers = dsTransactions.tblFilter[i].P2.ToString();
                         if (dsTransactions.tblFilter[i].P1.ToString().Equals("I"))
                         {

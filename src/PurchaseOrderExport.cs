@@ -165,9 +165,8 @@ namespace MS_ExportGen
           row["Field34"] = dbReader["OCTaxName"].ToString();
           row["Field35"] = dbReader["OCTaxRate"].ToString();
           row["Field36"] = dbReader["OCTax"].ToString();
-          // Every row of a single-order export is flagged as a new order, whatever the value of
-          // newPO.
-          row["ysnNewPO"] = true;
+          // Only the first row of the order is flagged as a new order.
+          row["ysnNewPO"] = newPO;
 
           // The row is only added to the in-memory table. Accepting or saving the changes is left
           // to the caller.
