@@ -196,7 +196,7 @@ namespace MS_ExportGen
                     sqlText = sqlText + sMCValue + ", ";
                     sqlText = sqlText + sMNValue + ", ";
                     sqlText += "'Model Description', 'Monthly', ";
-                    sqlText = sqlText + yMetered.ToString() + ", ";
+                    sqlText = sqlText + (yMetered ? "1" : "0") + ", ";
                     sqlText = sqlText + checkNulls(defaultTaskPMTypeID.ToString()) + ", ";
                     sqlText = sqlText + checkNulls(defaultRequestPMTypeID.ToString()) + ")";
                     cmd.CommandText = sqlText;
@@ -349,6 +349,7 @@ namespace MS_ExportGen
             }
             catch (Exception Err)
             {
+                ADOCnn.Dispose();
                 throw new Exception(string.Format("db.getSESECValue(): {0}", Err.Message));
             }
         }
@@ -380,6 +381,7 @@ namespace MS_ExportGen
             }
             catch (Exception Err)
             {
+                ADOCnn.Dispose();
                 throw new Exception(string.Format("db.getDataField2(): {0}", Err.Message));
             }
         }
@@ -689,6 +691,7 @@ namespace MS_ExportGen
             }
             catch (Exception Err)
             {
+                ADOCnn.Dispose();
                 throw new Exception(string.Format("db.getTechNames(): {0}", Err.Message));
             }
         }

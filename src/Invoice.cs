@@ -406,7 +406,8 @@ namespace MS_ExportGen
                 OleDbDataReader reader = cmd.ExecuteReader();
                 while (reader.Read())
                 {
-                    double dTotal = Convert.ToDouble(reader["dblQuantity"]) * Convert.ToDouble(reader["dblPrice"]);
+                    // A line with no detail row has a null quantity, which counts as zero.
+                    double dTotal = (Convert.IsDBNull(reader["dblQuantity"]) ? 0 : Convert.ToDouble(reader["dblQuantity"])) * Convert.ToDouble(reader["dblPrice"]);
                     if (dTotal == 0)
                     {
                         continue;

@@ -161,7 +161,8 @@ namespace MS_ExportGen
 
 
                 // The tables may hold rows from both the manual pass and the bulk pass. Only rows
-                // whose ysnNew* column is true are counted here and flagged afterwards.
+                // whose ysnNew* column is true are counted here and flagged once their file is
+                // written.
                 if (dsTransactions.tblInvoice.Rows.Count > 0)
                 {
                     DataRow[] foundRows = dsTransactions.tblInvoice.Select("ysnNewInvoice=true");
@@ -174,9 +175,10 @@ namespace MS_ExportGen
                         bResult = createOutputFile_InvoiceNetSuite(dsTransactions, dbConn);
                     }
 
-                    // Flags are set after the file step, using the rows selected before the file
-                    // was written.
-                    UpdateExportFlagInvoice(dsTransactions, dbConn, foundRows);
+                    // Flags are set only when the file was written, using the rows selected
+                    // before the file step.
+                    if (bResult)
+                        UpdateExportFlagInvoice(dsTransactions, dbConn, foundRows);
                 }
 
                 if (dsTransactions.tblPO.Rows.Count > 0)
@@ -186,7 +188,8 @@ namespace MS_ExportGen
 
                     bResult = createOutputFile_PO(dsTransactions, dbConn);
 
-                    UpdateExportFlagPO(dsTransactions, dbConn, foundRows);
+                    if (bResult)
+                        UpdateExportFlagPO(dsTransactions, dbConn, foundRows);
                 }
 
                 if (dsTransactions.tblCustomer.Rows.Count > 0)
@@ -196,7 +199,8 @@ namespace MS_ExportGen
 
                     bResult = createOutputFile_Customer(dsTransactions, dbConn);
 
-                    UpdateExportFlagCustomer(dsTransactions, dbConn, foundRows);
+                    if (bResult)
+                        UpdateExportFlagCustomer(dsTransactions, dbConn, foundRows);
                 }
 
                 if (dsTransactions.tblInventory.Rows.Count > 0)
@@ -206,7 +210,8 @@ namespace MS_ExportGen
 
                     bResult = createOutputFile_Inventory(dsTransactions, dbConn);
 
-                    UpdateExportFlagInventory(dsTransactions, dbConn, foundRows);
+                    if (bResult)
+                        UpdateExportFlagInventory(dsTransactions, dbConn, foundRows);
                 }
 
                 if (dsTransactions.tblSupplier.Rows.Count > 0)
@@ -216,7 +221,8 @@ namespace MS_ExportGen
 
                     bResult = createOutputFile_Supplier(dsTransactions, dbConn);
 
-                    UpdateExportFlagSupplier(dsTransactions, dbConn, foundRows);
+                    if (bResult)
+                        UpdateExportFlagSupplier(dsTransactions, dbConn, foundRows);
                 }
 
                 // Logged only when every table is empty. Otherwise each non-empty table has

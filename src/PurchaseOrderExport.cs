@@ -237,9 +237,10 @@ namespace MS_ExportGen
 
         while (dbReader.Read())
         {
-          // Cleared on every row so an order without comments does not inherit the previous
-          // order's text.
+          // Cleared on every row so an order without comments or date does not inherit the
+          // previous order's.
           sComments = "";
+          sDate = "";
           // The first row has no previous number, so it always starts a new order, unless an order
           // number is the empty string.
           if (sLasPONumber != dbReader["strPONumber"].ToString())

@@ -11,8 +11,8 @@ namespace MS_ExportGen.Tests
         {
             using (ExportRun run = new ExportRun())
             {
-                run.Exec("INSERT INTO tblCustomers (CustomerID, CompanyName) VALUES ('C1', 'Acme Office')",
-                         "INSERT INTO tblBillTo (CustomerID, BillToID) VALUES ('C1', 'C1')",
+                run.Exec("INSERT INTO tblCustomers (CustomerID, CompanyName, ysnExported) VALUES ('C1', 'Acme Office', 0), ('B1', 'Acme Head Office', 1)",
+                         "INSERT INTO tblBillTo (CustomerID, BillToID) VALUES ('C1', 'C1'), ('C1', 'B1')",
                          "INSERT INTO tblInvoice (strInvoiceNumber, strType, strBillTo, strShipTo, dtmDate) VALUES ('INV-1', 'SB', 'C1', 'C1', '2026-03-05')",
                          "INSERT INTO tblInvoiceLineItem (lngLineNumber, strInvoiceNumber, strItemNumber, strDescription, dblPrice) VALUES (1, 'INV-1', 'DRUM', 'Drum', 40)",
                          "INSERT INTO tblWarehouses VALUES ('MAIN', 'Main Store')",
@@ -35,7 +35,7 @@ namespace MS_ExportGen.Tests
                 Assert.False(File.Exists(sIndex));
                 Assert.Equal(new[] { "INV-1" }, run.Csv("invoices").Skip(1).Select(l => l.Split(',')[0]));
                 Assert.Equal(new[] { "A", "B", "C" }, run.Csv("pos").Skip(1).Select(l => l.Split(',')[17]));
-                Assert.Equal(new[] { "C1" }, run.Csv("customers").Skip(1).Select(l => l.Split(',')[0]));
+                Assert.Equal(new[] { "C1", "C1" }, run.Csv("customers").Skip(1).Select(l => l.Split(',')[0]));
                 Assert.Equal(new[] { "PAPER" }, run.Csv("inventory").Skip(1).Select(l => l.Split(',')[0]));
                 Assert.Equal(new[] { "S1" }, run.Csv("suppliers").Skip(1).Select(l => l.Split(',')[0]));
                 string sLog = run.Log();
@@ -43,6 +43,7 @@ namespace MS_ExportGen.Tests
                     Assert.Contains(string.Format("Transaction: {0} has been manually added.", sKey), sLog);
                 Assert.Contains("There was an error manually adding Transaction: ZZ", sLog);
                 Assert.Contains("Processed 1 purchase orders.", sLog);
+                Assert.Contains("Processed 1 customers.", sLog);
                 Assert.Equal("1", run.Scalar("SELECT MIN(ysnExported) FROM (SELECT ysnExported FROM tblInvoice UNION ALL SELECT ysnExported FROM tblCustomers " +
                                                "UNION ALL SELECT ysnExported FROM tblInventory UNION ALL SELECT ysnExported FROM tblSuppliers) AS flags"));
             }

@@ -22,7 +22,7 @@ namespace MS_ExportGen.Tests
                          "('INV-1', 'SB', 'C1', 'C2', '2026-03-05', 3), ('INV-2', 'SB', 'C1', 'C2', '2026-03-06', 3)",
                          "INSERT INTO tblInvoiceLineItem (lngLineNumber, strInvoiceNumber, strItemNumber, strUnit, strDescription, dblPrice, ysnShowAmount, iLineType) VALUES " +
                          "(1, 'INV-1', 'LAB', 'HR', 'Labour', 90, 1, 1), (2, 'INV-1', 'TRV', 'HR', 'Travel', 60, 1, 2), (3, 'INV-1', 'FREE', 'EA', 'No charge', 0, 0, 0), " +
-                         "(4, 'INV-2', 'LAB', 'HR', 'Labour', 90, 1, 1)",
+                         "(4, 'INV-2', 'LAB', 'HR', 'Labour', 90, 1, 1), (5, 'INV-1', 'NOTE', 'EA', 'No detail row', 10, 0, 0)",
                          "INSERT INTO tblInvoiceLineItemDetail (lngLineNumber, dblQuantity, dblCost, strWarehouseID) VALUES (1, 2, 0, 'MAIN'), (2, 1, 0, 'MAIN'), (3, 1, 0, 'MAIN'), (4, 1, 0, 'MAIN')",
                          "INSERT INTO tblServiceTask VALUES (1, 'ST-9', 'INV-1')",
                          "INSERT INTO tblServiceTaskTech VALUES (1, 'T1'), (1, 'T2')",

@@ -23,6 +23,22 @@ namespace MS_ExportGen.Tests
         }
 
         [Fact]
+        public void BulkCustomersStayUnflaggedWhenTheirFileCannotBeWritten()
+        {
+            using (ExportRun run = new ExportRun())
+            {
+                run.Exec("INSERT INTO tblCustomers (CustomerID, CompanyName) VALUES ('C1', 'Acme Office')",
+                         "INSERT INTO tblBillTo (CustomerID, BillToID) VALUES ('C1', 'C1')",
+                         "UPDATE tblExportPaths SET strCustomerExport = REPLACE(strCustomerExport, '/out/', '/missing/')");
+
+                Assert.Equal(0, run.Run());
+
+                Assert.Contains("MS_ExportGen.createOutputFile_Customer", run.Log());
+                Assert.Equal("False", run.Scalar("SELECT ysnExported FROM tblCustomers WHERE CustomerID = 'C1'"));
+            }
+        }
+
+        [Fact]
         public void BulkCustomersFillTheLookupsLeaveProspectsOutAndCountEachCustomerOnce()
         {
             using (ExportRun run = new ExportRun())
