@@ -20,7 +20,7 @@ namespace MS_ExportGen
 
             try
             {
-                string sCustomerName = "";
+                string sLastCustomerID = "";
                 string sDateFormat = "";
                 bool ysnNewCustomer = true;
                 OleDbCommand cmdDB = new OleDbCommand();
@@ -50,8 +50,8 @@ namespace MS_ExportGen
 
                 while (dR.Read())
                 {
-                    // The flag is true whenever this row's CustomerID differs from sCustomerName.
-                    if (sCustomerName != dR["CustomerID"].ToString())
+                    // The flag is true whenever this row's CustomerID differs from sLastCustomerID.
+                    if (sLastCustomerID != dR["CustomerID"].ToString())
                     {
                         ysnNewCustomer = true;
                     }
@@ -59,7 +59,7 @@ namespace MS_ExportGen
                     {
                         ysnNewCustomer = false;
                     }
-                    sCustomerName = dR["CustomerID"].ToString();
+                    sLastCustomerID = dR["CustomerID"].ToString();
 
                     DataSetFilter.tblCustomerRow newRow = dsTransactions.tblCustomer.NewtblCustomerRow();
 
@@ -147,7 +147,7 @@ namespace MS_ExportGen
 
             try
             {
-                string sCustomerName = "";
+                string sLastCustomerID = "";
                 string sDateFormat = "";
                 bool ysnNewCustomer = true;
                 OleDbCommand cmdDB = new OleDbCommand();
@@ -173,17 +173,17 @@ namespace MS_ExportGen
                         // tblFilter lists keys already queued for export, matched on column P2.
                         // Single quotes are doubled so the ID stays one literal in the
                         // DataTable.Select expression. For example, O'Neil becomes P2= 'O''Neil'.
-                        System.Data.DataRow[] dtTodaysContacts = dsTransactions.tblFilter.Select(string.Format("P2= '{0}'", dR["CustomerID"].ToString().Replace("'", "''")));
+                        System.Data.DataRow[] drQueuedCustomers = dsTransactions.tblFilter.Select(string.Format("P2= '{0}'", dR["CustomerID"].ToString().Replace("'", "''")));
 
                         // Any match means the customer is already queued, so this row is skipped
                         // and nothing is added.
-                        if (dtTodaysContacts.Length > 0)
+                        if (drQueuedCustomers.Length > 0)
                         { }
                         else
                         {
                             // The flag is true whenever this row's CustomerID differs from
-                            // sCustomerName.
-                            if (sCustomerName != dR["CustomerID"].ToString())
+                            // sLastCustomerID.
+                            if (sLastCustomerID != dR["CustomerID"].ToString())
                             {
                                 ysnNewCustomer = true;
                             }
@@ -191,7 +191,7 @@ namespace MS_ExportGen
                             {
                                 ysnNewCustomer = false;
                             }
-                            sCustomerName = dR["CustomerID"].ToString();
+                            sLastCustomerID = dR["CustomerID"].ToString();
 
                             DataSetFilter.tblCustomerRow newRow = dsTransactions.tblCustomer.NewtblCustomerRow();
 
@@ -360,10 +360,10 @@ namespace MS_ExportGen
                 {
                     // Already queued item numbers are looked up in tblFilter by P2. Single quotes
                     // are doubled for the Select expression, as in the customer path.
-                    System.Data.DataRow[] dtTodaysItems = dsTransactions.tblFilter.Select(string.Format("P2= '{0}'", dR["ItemNumber"].ToString().Replace("'", "''")));
+                    System.Data.DataRow[] drQueuedItems = dsTransactions.tblFilter.Select(string.Format("P2= '{0}'", dR["ItemNumber"].ToString().Replace("'", "''")));
 
                     // A match means the item is already queued and is skipped.
-                    if (dtTodaysItems.Length > 0)
+                    if (drQueuedItems.Length > 0)
                     { }
                     else
                     {
@@ -504,10 +504,10 @@ namespace MS_ExportGen
                     {
                         // Suppliers already queued in tblFilter, matched on P2, are skipped.
                         // Single quotes are doubled for the Select expression.
-                        System.Data.DataRow[] dtTodaysSuppliers = dsTransactions.tblFilter.Select(string.Format("P2= '{0}'", dR["SupplierID"].ToString().Replace("'", "''")));
+                        System.Data.DataRow[] drQueuedSuppliers = dsTransactions.tblFilter.Select(string.Format("P2= '{0}'", dR["SupplierID"].ToString().Replace("'", "''")));
 
                         // A match adds nothing for this supplier.
-                        if (dtTodaysSuppliers.Length > 0)
+                        if (drQueuedSuppliers.Length > 0)
                         { }
                         else
                         {

@@ -40,7 +40,7 @@ namespace MS_ExportGen
             {
                 OleDbConnection dbConn = null;
                 string sMSG = "";
-                string sInvoiceNumbers = "";
+                string sRecordKey = "";
 
                 sInstallDir = System.IO.Path.GetDirectoryName(Application.ExecutablePath);
                 
@@ -92,37 +92,37 @@ namespace MS_ExportGen
                     for (int i = 0; i < dsTransactions.tblFilter.Count; i++)
                     {
                         sMSG = "";
-                        sInvoiceNumbers = dsTransactions.tblFilter[i].P2.ToString();
+                        sRecordKey = dsTransactions.tblFilter[i].P2.ToString();
                         if (dsTransactions.tblFilter[i].P1.ToString().Equals("I"))
                         {
-                            WriteToLog(string.Format("Processing Invoice: {0}", sInvoiceNumbers));
+                            WriteToLog(string.Format("Processing Invoice: {0}", sRecordKey));
 
                             if (!isUsingNetSuite)
-                                sMSG = Invoice.exportSingleInvoice(dbConn, dsTransactions, sInvoiceNumbers);
+                                sMSG = Invoice.exportSingleInvoice(dbConn, dsTransactions, sRecordKey);
                             else
-                                sMSG = Invoice.exportSingleInvoice_NetSuite(dbConn, dsTransactions, sInvoiceNumbers);
+                                sMSG = Invoice.exportSingleInvoice_NetSuite(dbConn, dsTransactions, sRecordKey);
 
                         }
                         else if (dsTransactions.tblFilter[i].P1.ToString().Equals("P"))
                         {
-                            WriteToLog(string.Format("Processing Purchase Order: {0}", sInvoiceNumbers));
-                            sMSG = PurchaseOrderExport.exportSinglePO(dbConn, dsTransactions, sInvoiceNumbers);
+                            WriteToLog(string.Format("Processing Purchase Order: {0}", sRecordKey));
+                            sMSG = PurchaseOrderExport.exportSinglePO(dbConn, dsTransactions, sRecordKey);
                         }
                         else if (dsTransactions.tblFilter[i].P1.ToString().Equals("CUST"))
                         {                                                        
-                            WriteToLog(string.Format("Processing Customer: {0}", sInvoiceNumbers));
-                            sMSG = Others.exportSingleCustomer(dbConn, dsTransactions, sInvoiceNumbers);
+                            WriteToLog(string.Format("Processing Customer: {0}", sRecordKey));
+                            sMSG = Others.exportSingleCustomer(dbConn, dsTransactions, sRecordKey);
 
                         }
                         else if (dsTransactions.tblFilter[i].P1.ToString().Equals("ITEM"))
                         {
-                            WriteToLog(string.Format("Processing Inventory: {0}", sInvoiceNumbers));
-                            sMSG = Others.exportSingleInventory(dbConn, dsTransactions, sInvoiceNumbers);
+                            WriteToLog(string.Format("Processing Inventory: {0}", sRecordKey));
+                            sMSG = Others.exportSingleInventory(dbConn, dsTransactions, sRecordKey);
                         }
                         else if (dsTransactions.tblFilter[i].P1.ToString().Equals("SUP"))
                         {
-                            WriteToLog(string.Format("Processing Supplier: {0}", sInvoiceNumbers));
-                            sMSG = Others.exportSingleSupplier(dbConn, dsTransactions, sInvoiceNumbers);
+                            WriteToLog(string.Format("Processing Supplier: {0}", sRecordKey));
+                            sMSG = Others.exportSingleSupplier(dbConn, dsTransactions, sRecordKey);
                         }
 
                         
@@ -130,11 +130,11 @@ namespace MS_ExportGen
                         // counts as an error.
                         if (sMSG == "0")
                         {
-                            WriteToLog(string.Format("Transaction: {0} has been manually added.", sInvoiceNumbers));
+                            WriteToLog(string.Format("Transaction: {0} has been manually added.", sRecordKey));
                         }
                         else
                         {
-                            WriteToLog(string.Format("There was an error manually adding Transaction: {0}", sInvoiceNumbers));
+                            WriteToLog(string.Format("There was an error manually adding Transaction: {0}", sRecordKey));
                         }
                         
                     }
@@ -252,16 +252,16 @@ namespace MS_ExportGen
         /// </summary>
         static bool createOutputFile_Invoice(DataSetFilter dsTransactions, OleDbConnection dbConn)
         {
-            string sSQL = "";
+            string sHeader = "";
             System.Text.StringBuilder sSB = new System.Text.StringBuilder();
             int iCounter = 1;
 
 
             // The header has 37 names: 11 on this line and 26 on the next. It must stay in step
             // with the row columns written below.
-            sSQL = string.Format("InvoiceNumber{0}Type{0}BillTo{0}Name{0}Date{0}CustomerPO{0}OrderSource{0}PaymentTerms{0}Salesman{0}ShippedVia{0}Comments{0}", ",");
-            sSQL += string.Format("SalesOrderNo{0}ItemNumber{0}UnitofMeasure{0}Description{0}OnContract{0}SerialNumber{0}Qty{0}Cost{0}Price{0}DiscountDesc{0}DiscRate{0}TaxName{0}TaxRate{0}Tax{0}OtherCharges{0}OCAmt{0}OCTaxName{0}OCTaxRate{0}OCTax{0}ShipTo{0}ServiceCallNumber{0}Warehouse{0}UnitLocation{0}Region{0}GroupType{0}TechNames", ",");
-            sSB.Append(sSQL);
+            sHeader = string.Format("InvoiceNumber{0}Type{0}BillTo{0}Name{0}Date{0}CustomerPO{0}OrderSource{0}PaymentTerms{0}Salesman{0}ShippedVia{0}Comments{0}", ",");
+            sHeader += string.Format("SalesOrderNo{0}ItemNumber{0}UnitofMeasure{0}Description{0}OnContract{0}SerialNumber{0}Qty{0}Cost{0}Price{0}DiscountDesc{0}DiscRate{0}TaxName{0}TaxRate{0}Tax{0}OtherCharges{0}OCAmt{0}OCTaxName{0}OCTaxRate{0}OCTax{0}ShipTo{0}ServiceCallNumber{0}Warehouse{0}UnitLocation{0}Region{0}GroupType{0}TechNames", ",");
+            sSB.Append(sHeader);
             sSB.Append("\r\n");
 
             //create output for each transaction
@@ -311,16 +311,16 @@ namespace MS_ExportGen
         /// </summary>
         static bool createOutputFile_InvoiceNetSuite(DataSetFilter dsTransactions, OleDbConnection dbConn)
         {
-            string sSQL = "";
+            string sHeader = "";
             System.Text.StringBuilder sSB = new System.Text.StringBuilder();
             int iCounter = 1;
 
 
             // The header has 35 names: 11 here plus 24 on the next line, including the ship-to
             // address fields.
-            sSQL = string.Format("InvoiceNumber{0}Type{0}BillTo{0}Name{0}Date{0}CustomerPO{0}OrderSource{0}PaymentTerms{0}Salesman{0}ShippedVia{0}Comments{0}", ",");
-            sSQL += string.Format("SalesOrderNo{0}ItemNumber{0}UnitofMeasure{0}Description{0}OnContract{0}SerialNumber{0}Qty{0}Cost{0}Price{0}DiscountDesc{0}DiscRate{0}ShipToName{0}Address1{0}Address2{0}City{0}ZipCode{0}State{0}ShipTo{0}ServiceCallNumber{0}Warehouse{0}UnitLocation{0}Region{0}GroupType{0}TechNames", ",");
-            sSB.Append(sSQL);
+            sHeader = string.Format("InvoiceNumber{0}Type{0}BillTo{0}Name{0}Date{0}CustomerPO{0}OrderSource{0}PaymentTerms{0}Salesman{0}ShippedVia{0}Comments{0}", ",");
+            sHeader += string.Format("SalesOrderNo{0}ItemNumber{0}UnitofMeasure{0}Description{0}OnContract{0}SerialNumber{0}Qty{0}Cost{0}Price{0}DiscountDesc{0}DiscRate{0}ShipToName{0}Address1{0}Address2{0}City{0}ZipCode{0}State{0}ShipTo{0}ServiceCallNumber{0}Warehouse{0}UnitLocation{0}Region{0}GroupType{0}TechNames", ",");
+            sSB.Append(sHeader);
             sSB.Append("\r\n");
 
             //create output for each transaction
@@ -367,15 +367,15 @@ namespace MS_ExportGen
         /// </summary>
         static bool createOutputFile_PO(DataSetFilter dsTransactions, OleDbConnection dbConn)
         {
-            string sSQL = "";
+            string sHeader = "";
             System.Text.StringBuilder sSB = new System.Text.StringBuilder();
             int iCounter = 1;
 
 
 
             // The header has 36 names, so column 37 is the one left out of each row.
-            sSQL = string.Format("PONumber{0}SupplierID{0}Name{0}Warehouse{0}Date{0}OrderedBy{0}PaymentTerm{0}FOB{0}ShippedVia{0}NoticeDate{0}ApprovedBy{0}ApprovedDate{0}Comments{0}SupplierInvoiceNo{0}SupplierInvDate{0}DateReceived{0}Subtotal{0}ItemNumber{0}QtyOrdered{0}UnitofMeasure{0}Cost{0}SupplierPartNo{0}QtyReceived{0}Description{0}DiscDesc{0}DiscRate{0}SerialNumber{0}SerCost{0}TaxName{0}TaxRate{0}Tax{0}OtherCharges{0}OCAmt{0}OCTaxName{0}OCTaxRate{0}OCTax", ",");
-            sSB.Append(sSQL);
+            sHeader = string.Format("PONumber{0}SupplierID{0}Name{0}Warehouse{0}Date{0}OrderedBy{0}PaymentTerm{0}FOB{0}ShippedVia{0}NoticeDate{0}ApprovedBy{0}ApprovedDate{0}Comments{0}SupplierInvoiceNo{0}SupplierInvDate{0}DateReceived{0}Subtotal{0}ItemNumber{0}QtyOrdered{0}UnitofMeasure{0}Cost{0}SupplierPartNo{0}QtyReceived{0}Description{0}DiscDesc{0}DiscRate{0}SerialNumber{0}SerCost{0}TaxName{0}TaxRate{0}Tax{0}OtherCharges{0}OCAmt{0}OCTaxName{0}OCTaxRate{0}OCTax", ",");
+            sSB.Append(sHeader);
             sSB.Append("\r\n");
 
             //create output for each transaction
@@ -430,12 +430,12 @@ namespace MS_ExportGen
         /// </summary>
         static bool createOutputFile_Customer(DataSetFilter dsTransactions, OleDbConnection dbConn)
         {
-            string sSQL = "";
+            string sHeader = "";
             System.Text.StringBuilder sSB = new System.Text.StringBuilder();
             int iCounter = 1;
 
-            sSQL = string.Format("CustomerID{0}CustomerName{0}TypeCustomer{0}Address1{0}Address2{0}City{0}State{0}ZipCode{0}Country{0}TaxGroup{0}RegionName{0}Phone{0}OtherPhone{0}Fax{0}Email{0}Contact{0}BillToID{0}BAddress1{0}BAddress2{0}BCity{0}BState{0}BZipCode{0}BCountry{0}BTaxGroup{0}RegionName{0}Inactive{0}STerms{0}Discount{0}CreditLimit{0}DueDays{0}QtyPricing{0}CreditHold{0}HeldBy{0}HeldDate{0}LabourSurcharge{0}TravelSurcharge{0}Exported", ",");
-            sSB.Append(sSQL);
+            sHeader = string.Format("CustomerID{0}CustomerName{0}TypeCustomer{0}Address1{0}Address2{0}City{0}State{0}ZipCode{0}Country{0}TaxGroup{0}RegionName{0}Phone{0}OtherPhone{0}Fax{0}Email{0}Contact{0}BillToID{0}BAddress1{0}BAddress2{0}BCity{0}BState{0}BZipCode{0}BCountry{0}BTaxGroup{0}RegionName{0}Inactive{0}STerms{0}Discount{0}CreditLimit{0}DueDays{0}QtyPricing{0}CreditHold{0}HeldBy{0}HeldDate{0}LabourSurcharge{0}TravelSurcharge{0}Exported", ",");
+            sSB.Append(sHeader);
             sSB.Append("\r\n");
 
             //create output for each transaction
@@ -490,13 +490,13 @@ namespace MS_ExportGen
         /// </summary>
         static bool createOutputFile_Inventory(DataSetFilter dsTransactions, OleDbConnection dbConn)
         {
-            string sSQL = "";
+            string sHeader = "";
             System.Text.StringBuilder sSB = new System.Text.StringBuilder();
             int iCounter = 1;
 
 
-            sSQL = string.Format("ItemNumber{0}Description{0}Retail{0}Cost{0}Minimum{0}Reorder{0}UnitMeasure{0}Category{0}Revenue{0}Asset{0}COGS{0}Supplier{0}ysnExported{0}Qty", ",");
-            sSB.Append(sSQL);
+            sHeader = string.Format("ItemNumber{0}Description{0}Retail{0}Cost{0}Minimum{0}Reorder{0}UnitMeasure{0}Category{0}Revenue{0}Asset{0}COGS{0}Supplier{0}ysnExported{0}Qty", ",");
+            sSB.Append(sHeader);
             sSB.Append("\r\n");
 
             //create output for each transaction
@@ -552,12 +552,12 @@ namespace MS_ExportGen
         /// </summary>
         static bool createOutputFile_Supplier(DataSetFilter dsTransactions, OleDbConnection dbConn)
         {
-            string sSQL = "";
+            string sHeader = "";
             System.Text.StringBuilder sSB = new System.Text.StringBuilder();
             int iCounter = 1;
 
-            sSQL = string.Format("SupplierID{0}SupplierName{0}TypeofSupplier{0}Address1{0}Address2{0}City{0}State{0}ZipCode{0}Country{0}Email{0}Terms{0}FedTaxID{0}CustomerNumber{0}TaxGroup{0}Active{0}Phone{0}OtherPhone{0}Fax{0}CreditLimit{0}Attention{0}Exported{0}DueDays", ",");
-            sSB.Append(sSQL);
+            sHeader = string.Format("SupplierID{0}SupplierName{0}TypeofSupplier{0}Address1{0}Address2{0}City{0}State{0}ZipCode{0}Country{0}Email{0}Terms{0}FedTaxID{0}CustomerNumber{0}TaxGroup{0}Active{0}Phone{0}OtherPhone{0}Fax{0}CreditLimit{0}Attention{0}Exported{0}DueDays", ",");
+            sSB.Append(sHeader);
             sSB.Append("\r\n");
 
             //create output for each transaction
@@ -827,15 +827,15 @@ namespace MS_ExportGen
         {
             try
             {
-                OleDbCommand cmdInvoice = new OleDbCommand();
-                cmdInvoice.Connection = dbConn;
+                OleDbCommand cmdPO = new OleDbCommand();
+                cmdPO.Connection = dbConn;
 
                 for (int i = 0; i < foundRows.Length; i++)
                 {
-                    cmdInvoice.CommandText = "UPDATE tblPO SET ysnExported=1 WHERE strPONumber=?";
-                    cmdInvoice.Parameters.Clear();
-                    cmdInvoice.Parameters.AddWithValue("@strPONumber", foundRows[i].Field<string>("Field1") ?? "");
-                    cmdInvoice.ExecuteNonQuery();
+                    cmdPO.CommandText = "UPDATE tblPO SET ysnExported=1 WHERE strPONumber=?";
+                    cmdPO.Parameters.Clear();
+                    cmdPO.Parameters.AddWithValue("@strPONumber", foundRows[i].Field<string>("Field1") ?? "");
+                    cmdPO.ExecuteNonQuery();
 
                     WriteToLog(string.Format("Exported flag for Purchase Order {0} has been set to True", foundRows[i].Field<string>("Field1")));
                 }
@@ -853,15 +853,15 @@ namespace MS_ExportGen
         {
             try
             {
-                OleDbCommand cmdInvoice = new OleDbCommand();
-                cmdInvoice.Connection = dbConn;
+                OleDbCommand cmdCustomer = new OleDbCommand();
+                cmdCustomer.Connection = dbConn;
 
                 for (int i = 0; i < foundRows.Length; i++)
                 {
-                    cmdInvoice.CommandText = "UPDATE tblCustomers SET ysnExported=1 WHERE CustomerID=?";
-                    cmdInvoice.Parameters.Clear();
-                    cmdInvoice.Parameters.AddWithValue("@CustomerID", foundRows[i].Field<string>("Field1") ?? "");
-                    cmdInvoice.ExecuteNonQuery();
+                    cmdCustomer.CommandText = "UPDATE tblCustomers SET ysnExported=1 WHERE CustomerID=?";
+                    cmdCustomer.Parameters.Clear();
+                    cmdCustomer.Parameters.AddWithValue("@CustomerID", foundRows[i].Field<string>("Field1") ?? "");
+                    cmdCustomer.ExecuteNonQuery();
 
                     WriteToLog(string.Format("Exported flag for Customer {0} has been set to True", foundRows[i].Field<string>("Field1")));
                 }
@@ -879,15 +879,15 @@ namespace MS_ExportGen
         {
             try
             {
-                OleDbCommand cmdInvoice = new OleDbCommand();
-                cmdInvoice.Connection = dbConn;
+                OleDbCommand cmdInventory = new OleDbCommand();
+                cmdInventory.Connection = dbConn;
 
                 for (int i = 0; i < foundRows.Length; i++)
                 {
-                    cmdInvoice.CommandText = "UPDATE tblInventory SET ysnExported=1 WHERE ItemNumber=?";
-                    cmdInvoice.Parameters.Clear();
-                    cmdInvoice.Parameters.AddWithValue("@ItemNumber", foundRows[i].Field<string>("Field1") ?? "");
-                    cmdInvoice.ExecuteNonQuery();
+                    cmdInventory.CommandText = "UPDATE tblInventory SET ysnExported=1 WHERE ItemNumber=?";
+                    cmdInventory.Parameters.Clear();
+                    cmdInventory.Parameters.AddWithValue("@ItemNumber", foundRows[i].Field<string>("Field1") ?? "");
+                    cmdInventory.ExecuteNonQuery();
 
                     WriteToLog(string.Format("Exported flag for Inventory {0} has been set to True", foundRows[i].Field<string>("Field1")));
                 }
@@ -905,15 +905,15 @@ namespace MS_ExportGen
         {
             try
             {
-                OleDbCommand cmdInvoice = new OleDbCommand();
-                cmdInvoice.Connection = dbConn;
+                OleDbCommand cmdSupplier = new OleDbCommand();
+                cmdSupplier.Connection = dbConn;
 
                 for (int i = 0; i < foundRows.Length; i++)
                 {
-                    cmdInvoice.CommandText = "UPDATE tblSuppliers SET ysnExported=1 WHERE SupplierID=?";
-                    cmdInvoice.Parameters.Clear();
-                    cmdInvoice.Parameters.AddWithValue("@SupplierID", foundRows[i].Field<string>("Field1") ?? "");
-                    cmdInvoice.ExecuteNonQuery();
+                    cmdSupplier.CommandText = "UPDATE tblSuppliers SET ysnExported=1 WHERE SupplierID=?";
+                    cmdSupplier.Parameters.Clear();
+                    cmdSupplier.Parameters.AddWithValue("@SupplierID", foundRows[i].Field<string>("Field1") ?? "");
+                    cmdSupplier.ExecuteNonQuery();
 
                     WriteToLog(string.Format("Exported flag for Supplier {0} has been set to True", foundRows[i].Field<string>("Field1")));
                 }

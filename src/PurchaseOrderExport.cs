@@ -21,7 +21,7 @@ namespace MS_ExportGen
         dbCmd.Connection = dbConn;
    
         string sDateFormat = "";
-        string sLasPONumber = "";
+        string sLastPONumber = "";
         string sSupplierID = ""; 
         string sSupplierName = "";
         string sComments = "";
@@ -70,12 +70,12 @@ namespace MS_ExportGen
         while (dbReader.Read())
         {
           // Rows arrive grouped by order, so a change of number marks the first row of an order.
-          if (sLasPONumber != dbReader["strPONumber"].ToString())
+          if (sLastPONumber != dbReader["strPONumber"].ToString())
             newPO = true;
           else
             newPO = false;
 
-          sLasPONumber = dbReader["strPONumber"].ToString();
+          sLastPONumber = dbReader["strPONumber"].ToString();
 
           sSupplierID = dbReader["strSupplierID"].ToString();
 
@@ -100,7 +100,7 @@ namespace MS_ExportGen
 
           DataSetFilter.tblPORow row = dsTransactions.tblPO.NewtblPORow();
 
-          row["Field1"] = sLasPONumber;
+          row["Field1"] = sLastPONumber;
           row["Field2"] = sSupplierID;
           row["Field3"] = sSupplierName;
          
@@ -198,7 +198,7 @@ namespace MS_ExportGen
         dbCmd.Connection = dbConn;
    
         string sDateFormat = "";
-        string sLasPONumber = "";
+        string sLastPONumber = "";
         string sSupplierID = ""; 
         string sSupplierName = "";
         string sComments = "";
@@ -243,12 +243,12 @@ namespace MS_ExportGen
           sDate = "";
           // The first row has no previous number, so it always starts a new order, unless an order
           // number is the empty string.
-          if (sLasPONumber != dbReader["strPONumber"].ToString())
+          if (sLastPONumber != dbReader["strPONumber"].ToString())
             newPO = true;
           else
             newPO = false;
 
-          sLasPONumber = dbReader["strPONumber"].ToString();
+          sLastPONumber = dbReader["strPONumber"].ToString();
 
           sSupplierID = dbReader["strSupplierID"].ToString();
 
@@ -271,7 +271,7 @@ namespace MS_ExportGen
 
           DataSetFilter.tblPORow row = dsTransactions.tblPO.NewtblPORow();
 
-          row["Field1"] = sLasPONumber;
+          row["Field1"] = sLastPONumber;
           row["Field2"] = sSupplierID;
           row["Field3"] = sSupplierName;
          
