@@ -255,7 +255,7 @@ namespace MS_ExportGen
                     }
                 }
                 else
-                    sID = Convert.ToString(reader.GetValue(0).ToString());
+                    sID = reader.GetValue(0).ToString();
 
                 reader.Close();
 
@@ -303,7 +303,7 @@ namespace MS_ExportGen
                 reader.Read();
 
                 if (reader.HasRows)
-                    sValue = Convert.ToString(reader.GetValue(0).ToString());
+                    sValue = reader.GetValue(0).ToString();
 
                 reader.Close();
 
@@ -331,14 +331,14 @@ namespace MS_ExportGen
                 ADOReader = DatabaseHelper.getDataReader(ADOCmd, String.Format("SELECT {0} FROM tblServiceEquipmentContract WHERE lngSECID={1} and lngSEID={2}", sField, lngSECID, lngSEID));
                 ADOReader.Read();
                 if (ADOReader.HasRows)
-                    sValue = Convert.ToString(ADOReader.GetValue(0).ToString());
+                    sValue = ADOReader.GetValue(0).ToString();
                 else  //if not then its in SEA
                 {
                     ADOReader.Close();
                     ADOReader = DatabaseHelper.getDataReader(ADOCmd, String.Format("SELECT {0} FROM tblServiceEquipmentContractAccessory WHERE lngSECID={1} and lngSEID={2}", sField, lngSECID, lngSEID));
                     ADOReader.Read();
                     if (ADOReader.HasRows)
-                        sValue = Convert.ToString(ADOReader.GetValue(0).ToString());
+                        sValue = ADOReader.GetValue(0).ToString();
                 }
 
                 ADOReader.Close();
@@ -370,7 +370,7 @@ namespace MS_ExportGen
 
                 ADOReader.Read();
                 if (ADOReader.HasRows)
-                    sValue = Convert.ToString(ADOReader.GetValue(0).ToString());
+                    sValue = ADOReader.GetValue(0).ToString();
 
                 ADOReader.Close();
                 ADOReader.Dispose();
@@ -393,10 +393,10 @@ namespace MS_ExportGen
                 if (string.IsNullOrEmpty(sData))
                     return "null";
 
-                string goodData = sData.ToString().Replace("'", "");
-                goodData = goodData.ToString().Replace("\\\"", "\"");
-                goodData = goodData.ToString().Replace(";", "");
-                goodData = goodData.ToString().TrimEnd(new char[] { '\0' });
+                string goodData = sData.Replace("'", "");
+                goodData = goodData.Replace("\\\"", "\"");
+                goodData = goodData.Replace(";", "");
+                goodData = goodData.TrimEnd(new char[] { '\0' });
 
                 return string.Format("'{0}'", goodData);
             }
@@ -413,7 +413,7 @@ namespace MS_ExportGen
                 if (string.IsNullOrEmpty(sData))
                     return " Is Null ";
 
-                string goodData = sData.ToString().Replace("'", "''");
+                string goodData = sData.Replace("'", "''");
 
                 return string.Format("= '{0}'", goodData);
             }
@@ -430,12 +430,10 @@ namespace MS_ExportGen
                 if (string.IsNullOrEmpty(sData))
                     return "null";
 
-                string sData2 = sData.ToString();
+                if (sData.Length > iLength)
+                    sData = sData.Substring(0, iLength);
 
-                if (sData2.Length > iLength)
-                    sData2 = sData2.Substring(0, iLength);
-
-                return checkNullsChars(sData2);
+                return checkNullsChars(sData);
             }
             catch (Exception Err)
             {
@@ -450,7 +448,7 @@ namespace MS_ExportGen
                 if (string.IsNullOrEmpty(sData))
                     return "null";
 
-                string goodData = sData.ToString().Replace("$", "").Replace("'", "''");
+                string goodData = sData.Replace("$", "").Replace("'", "''");
 
                 return string.Format("'{0}'", goodData);
             }
@@ -497,7 +495,7 @@ namespace MS_ExportGen
                 if (string.IsNullOrEmpty(sData))
                     return "0";
 
-                string goodData = sData.ToString().Replace("$", "").Replace("'", "''");
+                string goodData = sData.Replace("$", "").Replace("'", "''");
 
                 return string.Format("'{0}'", goodData);
             }
@@ -518,10 +516,10 @@ namespace MS_ExportGen
 
                 try
                 {
-                    goodData = sData.ToString().Replace("'", "");
-                    goodData = goodData.ToString().Replace("\\\"", "\"");
-                    goodData = goodData.ToString().Replace(";", "");
-                    goodData = goodData.ToString().TrimEnd(new char[] { '\0' });
+                    goodData = sData.Replace("'", "");
+                    goodData = goodData.Replace("\\\"", "\"");
+                    goodData = goodData.Replace(";", "");
+                    goodData = goodData.TrimEnd(new char[] { '\0' });
                 }
                 catch (ArgumentException)
                 {

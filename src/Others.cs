@@ -274,7 +274,6 @@ namespace MS_ExportGen
 
             try
             {
-                string sMessage = "";
                 OleDbCommand cmdDB = new OleDbCommand();
 
                 cmdDB.Connection = dbConn;
@@ -343,7 +342,6 @@ namespace MS_ExportGen
 
             try
             {
-                string sMessage = "";
                 OleDbCommand cmdDB = new OleDbCommand();
 
                 cmdDB.Connection = dbConn;
