@@ -12,7 +12,7 @@ namespace MS_ExportGen
     public static class Others
     {
         //*****************************************************************************
-        //	sExportSingleCustomer - Export Single Customer
+        //	exportSingleCustomer - Export Single Customer
         //*****************************************************************************
         public static string exportSingleCustomer(OleDbConnection dbConn, DataSetFilter dsTransactions, string sCustomerID)
         {
@@ -139,7 +139,7 @@ namespace MS_ExportGen
         }
 
         //*****************************************************************************
-        //	sExportAllCustomers - Export All Customers
+        //	exportAllCustomers - Export All Customers
         //*****************************************************************************
         public static string exportAllCustomers(OleDbConnection dbConn, DataSetFilter dsTransactions)
         {
@@ -266,7 +266,7 @@ namespace MS_ExportGen
         }
 
         //*****************************************************************************
-        //	sExportSingleInventory - Export Single Inventory
+        //	exportSingleInventory - Export Single Inventory
         //*****************************************************************************
         public static string exportSingleInventory(OleDbConnection dbConn, DataSetFilter dsTransactions, string ItemNumber)
         {
@@ -334,7 +334,7 @@ namespace MS_ExportGen
         }
 
         //*****************************************************************************
-        //	sExportAllInventory - Export All Inventory
+        //	exportAllInventory - Export All Inventory
         //*****************************************************************************
         public static string exportAllInventory(OleDbConnection dbConn, DataSetFilter dsTransactions)
         {
